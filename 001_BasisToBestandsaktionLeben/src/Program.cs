@@ -41,7 +41,7 @@ namespace BasisToBestandsaktionLeben
                 }
                 var fieldids = new Hashtable();
 
-                xlApp = Activator.CreateInstance(Type.GetTypeFromProgID("Excel.Application"));
+                xlApp = Microsoft.VisualBasic.Interaction.CreateObject("Excel.Application");
                 xlWorkBook = xlApp.Workbooks.Open(inputfile);
 
                 //1.Tabellenblatt, 1.Row
