@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using BTnetElSendenWPF.ElaService;
 using System.Windows.Threading;
 using System.Xml.Serialization;
-using FCS.WPF.Controls;
 using System.ServiceModel;
 
 namespace BTnetElSendenWPF
