@@ -71,9 +71,10 @@ namespace BTnetElSendenWPF
 
         void Loeschen(bool gesendet)
         {
+            var ordner = Ordner(gesendet);
             foreach (var entry in gesendet ? SendedData : SendData)
             {
-                File.Delete(Path.Combine(Ordner(gesendet), entry.Datei));
+                File.Delete(Path.Combine(ordner, entry.Datei));
             }
             Aktualisieren();
         }
@@ -84,9 +85,11 @@ namespace BTnetElSendenWPF
         /// </summary>
         public void Senden(bool gesendet)
         {
+            var ordner = Ordner(gesendet);
+            var gesendetOrdner = Ordner(true);
             foreach (var entry in gesendet ? SendedData : SendData)
             {
-                var datei = Path.Combine(Ordner(gesendet), entry.Datei);
+                var datei = Path.Combine(ordner, entry.Datei);
                 var client = new SubmitInsuranceApplicationServiceClient(new BasicHttpBinding(), new EndpointAddress(Properties.Settings.Default.svcendpoint));
                 try
                 {
@@ -100,7 +103,7 @@ namespace BTnetElSendenWPF
                     entry.Meldung = reply.Message;
                     if (reply.Success && !gesendet)
                     {
-                        File.Move(datei, Path.Combine(Ordner(true), entry.Datei));
+                        File.Move(datei, Path.Combine(gesendetOrdner, entry.Datei));
                     }
                 }
                 catch (Exception ex)

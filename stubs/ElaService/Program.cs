@@ -31,10 +31,11 @@ namespace ElaService
     {
         static void Main()
         {
+            var address = "http://localhost:8733/ElaService";
             var host = new ServiceHost(typeof(SubmitInsuranceApplicationService));
-            host.AddServiceEndpoint(typeof(ISubmitInsuranceApplicationService), new BasicHttpBinding(), "http://localhost:8733/ElaService");
+            host.AddServiceEndpoint(typeof(ISubmitInsuranceApplicationService), new BasicHttpBinding(), address);
             host.Open();
-            Console.WriteLine("ELA service stand-in listening on http://localhost:8733/ElaService");
+            Console.WriteLine("ELA service stand-in listening on " + address);
             Thread.Sleep(Timeout.Infinite);
         }
     }
