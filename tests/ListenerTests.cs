@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Net.Sockets;
 using System.Reflection;
@@ -18,16 +19,29 @@ namespace tests
                 try
                 {
                     Assert.Equal("TcpPolicyServer AcceptAsync", listener.StandardOutput.ReadLine());
+                    // A client that resets its connection before the policy is sent.
+                    Signal("STOP", listener);
+                    using (var client = new TcpClient("localhost", 943))
+                    {
+                        client.LingerState = new LingerOption(true, 0);
+                    }
+                    Signal("CONT", listener);
                     for (var i = 0; i < 2; i++)
                     {
                         Assert.Contains("<socket-resource port=\"4530\" protocol=\"tcp\"/>", Policy());
                     }
+                    Assert.False(listener.WaitForExit(1000));
                 }
                 finally
                 {
                     listener.Kill();
                 }
             }
+        }
+
+        static void Signal(string signal, Process process)
+        {
+            Process.Start("kill", "-" + signal + " " + process.Id).WaitForExit();
         }
 
         static string Policy()

@@ -24,7 +24,9 @@ namespace BasisToBestandsaktionLeben
                 if (args.Count() == 1)
                 {
                     int idot;
-                    if ((idot = inputfile.LastIndexOf('.')) > -1)
+                    // Without a dot in the file name itself, the whole input name is kept.
+                    outputfile = inputfile;
+                    if ((idot = inputfile.LastIndexOf('.')) > inputfile.LastIndexOfAny(@"\/".ToCharArray()))
                     {
                         outputfile = inputfile.Substring(0, idot);
                     }

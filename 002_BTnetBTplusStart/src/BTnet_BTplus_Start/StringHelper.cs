@@ -51,8 +51,8 @@ namespace BTnet_BTplus_Start
             int pos = s.IndexOf("\r");
             if (pos > -1)
             {
-                // Skips two characters past the first "\r", treating it as a "\r\n" pair.
-                return s.Substring(pos + 2);
+                // Skips the first "\r" and a "\n" right after it.
+                return s.Substring(s.IndexOf("\r\n") == pos ? pos + 2 : pos + 1);
             }
             return ret;
         }

@@ -142,8 +142,8 @@ namespace infra
             System.Diagnostics.Debugger.Log(0, "", "TcpPolicyServer Start");
 
             IPHostEntry localMachineInfo = Dns.GetHostEntry("127.0.0.1");
-            // Listens on every IPv4 interface. If Bind or Listen fails, the error only goes to the
-            // debugger and no accept is started.
+            // Listens on every IPv4 interface. If Bind or Listen fails, the error goes to the
+            // debugger and on to the caller.
             IPEndPoint myEndpoint = new IPEndPoint(IPAddress.Any, port);
             _listener = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             try
@@ -155,6 +155,7 @@ namespace infra
             catch (Exception ex)
             {
                 System.Diagnostics.Debugger.Log(0, "", "TcpPolicyServer Start[EX]" + ex.ToString());
+                throw;
             }
         }
 
@@ -186,13 +187,33 @@ namespace infra
                 acSoc = e.AcceptSocket;
                 // The socket is passed as state because the next accept overwrites acSoc before
                 // this send may finish.
-                acSoc.BeginSend(_policyBuffer, 0, _policyBuffer.Length, SocketFlags.None, (res) =>
+                // A client that closes or resets the connection early only loses its own socket.
+                try
                 {
-                    System.Diagnostics.Debugger.Log(0, "", "TcpPolicyServer AcceptAsyncCallback:EndSend");
-                    Console.WriteLine("TcpPolicyServer AcceptAsyncCallback:EndSend");
-                    (res.AsyncState as Socket).EndSend(res);
-                    (res.AsyncState as Socket).Disconnect(false);
-                }, acSoc);
+                    acSoc.BeginSend(_policyBuffer, 0, _policyBuffer.Length, SocketFlags.None, (res) =>
+                    {
+                        System.Diagnostics.Debugger.Log(0, "", "TcpPolicyServer AcceptAsyncCallback:EndSend");
+                        Console.WriteLine("TcpPolicyServer AcceptAsyncCallback:EndSend");
+                        try
+                        {
+                            (res.AsyncState as Socket).EndSend(res);
+                            (res.AsyncState as Socket).Disconnect(false);
+                        }
+                        catch (Exception ex)
+                        {
+                            System.Diagnostics.Debugger.Log(0, "", "TcpPolicyServer EndSend[EX]" + ex.ToString());
+                        }
+                        finally
+                        {
+                            (res.AsyncState as Socket).Close();
+                        }
+                    }, acSoc);
+                }
+                catch (Exception ex)
+                {
+                    System.Diagnostics.Debugger.Log(0, "", "TcpPolicyServer BeginSend[EX]" + ex.ToString());
+                    acSoc.Close();
+                }
             }
 
             // The shared args are reused, and AcceptAsync needs AcceptSocket to be null. The loop
