@@ -184,19 +184,15 @@ namespace BasisToBestandsaktionLeben
             {
                 if (xlWorkBook != null)
                 {
-                    {
-                        // The workbook is closed without saving, so the source spreadsheet is
-                        // never changed.
-                        xlWorkBook.Close(false);
-                    }
+                    // The workbook is closed without saving, so the source spreadsheet is
+                    // never changed.
+                    xlWorkBook.Close(false);
                 }
                 if (xlApp != null)
                 {
-                    {
-                        // Excel is quit even after an error, so that no Excel instance is left
-                        // running.
-                        xlApp.Quit();
-                    }
+                    // Excel is quit even after an error, so that no Excel instance is left
+                    // running.
+                    xlApp.Quit();
                 }
             }
         }
