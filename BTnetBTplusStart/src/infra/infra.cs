@@ -141,7 +141,6 @@ namespace infra
 
             System.Diagnostics.Debugger.Log(0, "", "TcpPolicyServer Start");
 
-            IPHostEntry localMachineInfo = Dns.GetHostEntry("127.0.0.1");
             // Listens on every IPv4 interface. If Bind or Listen fails, the error goes to the
             // debugger and on to the caller.
             IPEndPoint myEndpoint = new IPEndPoint(IPAddress.Any, port);
